@@ -103,11 +103,12 @@ namespace boro_jump
                 mAcceleration = mGravity;
             else mAcceleration = Vector2.Zero;
 
-            // One point per four units of forward travel; the last position only advances when
-            // points are paid, so leftover distance under 4 carries over.
+            // One point per four units of forward travel; the last position only advances by
+            // the distance paid for, so leftover distance under 4 carries over.
             if (mPosition.X - mLastPosition.X >= 4) {
-                Game1.Instance.AddPoints((int)((mPosition.X - mLastPosition.X)/4), "", Vector2.Zero);
-                mLastPosition = mPosition;
+                int points = (int)((mPosition.X - mLastPosition.X)/4);
+                Game1.Instance.AddPoints(points, "", Vector2.Zero);
+                mLastPosition.X += points * 4;
             }
         }
 
