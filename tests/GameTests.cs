@@ -44,9 +44,14 @@ namespace boro_jump.Tests
             failure?.Throw();
         }
 
+        static FieldInfo PrivateField(string name)
+        {
+            return typeof(Game1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+        }
+
         static object Field(Game1 game, string name)
         {
-            return typeof(Game1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+            return PrivateField(name).GetValue(game);
         }
 
         static Player PlayerOf(Game1 game)
@@ -61,7 +66,7 @@ namespace boro_jump.Tests
 
         static void Play(Game1 game)
         {
-            FieldInfo state = typeof(Game1).GetField("mGameState", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo state = PrivateField("mGameState");
             state.SetValue(game, Enum.Parse(state.FieldType, "GS_PLAY"));
         }
 
