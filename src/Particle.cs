@@ -272,15 +272,13 @@ namespace boro_jump
 
             // work out the acceleration and accumulate the forces
             resultingAcc = mAcceleration;
-            // resultingAcc includes accumulated forces but is not used below, so forces added with
-            // AddForce are cleared without affecting motion.
             resultingAcc += mForceAccum * (float)mInverseMass;
 
             // update the position based on the current velocity
             mPosition += mVelocity * delta;
 
             // update velocity based on acceleration and damping
-            mVelocity = (mVelocity * (float)mDamping) + (mAcceleration * delta);
+            mVelocity = (mVelocity * (float)mDamping) + (resultingAcc * delta);
 
             // clear accumulator
             ClearAccumulator();

@@ -27,6 +27,12 @@ namespace boro_jump.Tests
             Assert.Equal(new Vector2(20, 15), particle.GetPosition());
             Assert.Equal(100 * 0.999f, particle.GetVelocity().X, 3);
             Assert.Equal(-50 * 0.999f + 60, particle.GetVelocity().Y, 3);
+
+            // A force adds force times inverse mass to the acceleration of the next step.
+            particle.SetMass(2);
+            particle.AddForce(new Vector2(200, 0));
+            particle.Integrate(Frame(0.1));
+            Assert.Equal(100 * 0.999f * 0.999f + 10, particle.GetVelocity().X, 3);
         }
 
         [Fact]
