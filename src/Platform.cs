@@ -47,6 +47,8 @@ namespace boro_jump
         public void SetPosition(Vector2 position)
         {
             mPosition = position;
+            mRectangle.X = (int)position.X;
+            mRectangle.Y = (int)position.Y;
         }
 
         //
@@ -64,8 +66,6 @@ namespace boro_jump
             Color[] data = new Color[(int)mSize.X * (int)mSize.Y];
             for (int i = 0; i < data.Length; ++i) data[i] = Color.White;
             mTexture.SetData(data);
-            // The rectangle is fixed here; SetPosition moves mPosition only, so Draw follows the
-            // new position while collisions keep using the old rectangle.
             mRectangle = new Rectangle((int)mPosition.X, (int)mPosition.Y, mTexture.Width, mTexture.Height);
             mLanded = false;
         }

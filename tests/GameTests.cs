@@ -126,6 +126,11 @@ namespace boro_jump.Tests
                 player.Update(Frame);
                 player.Update(Frame);
                 Assert.True(player.GetPosition().Y <= 400);
+
+                // A moved platform collides where it now stands.
+                game.mPlatforms[0].SetPosition(new Vector2(400, 400));
+                player.SetPosition(new Vector2(450, 405));
+                Assert.Equal(new Vector2(0, 5), game.mPlatforms[0].Collide(player));
             });
         }
 
