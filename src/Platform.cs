@@ -173,9 +173,9 @@ namespace boro_jump
             if (point1.Y < mRectangle.Y && point0.Y > mRectangle.Y + mRectangle.Height) yIn = true;
 
             if (xIn && yIn) {
-                // The start point is returned, not the crossing point, so a segment starting at
-                // the origin cannot be told apart from no hit.
-                return new Vector2(point0.X, point0.Y);
+                // The collision point is where the segment crosses the edge it enters through.
+                float edge = (point0.Y < mRectangle.Y) ? mRectangle.Y : mRectangle.Y + mRectangle.Height;
+                return Vector2.Lerp(point0, point1, (edge - point0.Y) / (point1.Y - point0.Y));
             }
 
             return Vector2.Zero;
