@@ -139,7 +139,7 @@ namespace boro_jump
             mPlayer = new Player();
             // Camera X is the negated player X plus the offset. This keeps the player
             // mCameraOffset.X pixels from the left edge, which is 150 px on an 800-wide screen.
-            mCameraPosition = new Vector2(-(mPlayer.GetPosition().X) + mCameraOffset.X, 0 + mCameraOffset.Y);
+            mCameraPosition = new Vector2(-(mPlayer.GetPosition().X) + mCameraOffset.X, mCameraOffset.Y);
 
             mBackground0Position = new Vector2(0, 0);
             mBackground1Position = new Vector2(mBackground0Position.X + 800, 0);
@@ -189,7 +189,7 @@ namespace boro_jump
             if (mGameState == GameState.GS_PLAY)
             {
                 // update camera
-                mCameraPosition = new Vector2(-(mPlayer.GetPosition().X) + mCameraOffset.X, 0 + mCameraOffset.Y);
+                mCameraPosition = new Vector2(-(mPlayer.GetPosition().X) + mCameraOffset.X, mCameraOffset.Y);
 
                 // check for and remove outdated platforms
                 for (int i = mPlatforms.Count - 1; i >= 0; i--)
@@ -208,7 +208,7 @@ namespace boro_jump
                     // The upper bound of Random.Next is exclusive. On an 800-wide screen the gap
                     // is 50 to 349 px. The last platform is read here, so the list must not be
                     // empty at this point.
-                    nextPlatRect.X = (int)mRandom.Next((int)mPlatforms[mPlatforms.Count - 1].GetPosition().X + mPlatforms[mPlatforms.Count - 1].GetRectangle().Width + (int)mPlatformMinDistance, (int)mPlatforms[mPlatforms.Count - 1].GetPosition().X + mPlatforms[mPlatforms.Count - 1].GetRectangle().Width + (int)mPlatformMaxDistance);
+                    nextPlatRect.X = mRandom.Next((int)mPlatforms[mPlatforms.Count - 1].GetPosition().X + mPlatforms[mPlatforms.Count - 1].GetRectangle().Width + (int)mPlatformMinDistance, (int)mPlatforms[mPlatforms.Count - 1].GetPosition().X + mPlatforms[mPlatforms.Count - 1].GetRectangle().Width + (int)mPlatformMaxDistance);
                     // Width shrinks by mPlatformWidthMod per loop: 200 on loop 1, 175 on loop 2.
                     // From loop 8 on, 225 - 8*25 = 25 is no longer greater than 25, so the width
                     // stays at the 25 minimum.
@@ -241,7 +241,7 @@ namespace boro_jump
                 {
                     // ElapsedGameTime.Milliseconds is only the millisecond part of the span. At
                     // about 33 ms per frame, a label with mTime 1.0 lasts roughly 30 frames.
-                    mPointGainStrings[i].mTime -= (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+                    mPointGainStrings[i].mTime -= gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
                     if (mPointGainStrings[i].mTime <= 0)
                         mPointGainStrings.Remove(mPointGainStrings[i]);
                 }
@@ -344,8 +344,7 @@ namespace boro_jump
             spriteBatch.Draw(mOuroboros, new Vector2(80,80), new Rectangle(0,0,mOuroboros.Width,mOuroboros.Height), Color.White, ouroborosProgress, new Vector2(mOuroboros.Width/2, mOuroboros.Height/2), 1.0f, SpriteEffects.None, 0);
 
 
-            string points = String.Empty;
-            points = points + "Points: " + mPoints;
+            string points = "Points: " + mPoints;
 
             spriteBatch.DrawString(mFont, points, Vector2.Zero, Color.Green, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
             // The multiplier is drawn at double scale at the same point as the emblem's centre, so
