@@ -8,7 +8,7 @@ namespace boro_jump
         // mPosition is the standard place that the object (in this case a player) is during the current time step
         // mVelocity is the velocity of the particle which is numerically integrated into the position.
         // mAcceleration is the total acceleration on the object, when applied to the velocity and integrated
-        // mForceACcum accumulates the forces over the clock cycle, and at the end of the cycle applies them to the acceleration and velocity
+        // mForceAccum accumulates the forces over the clock cycle, and at the end of the cycle applies them to the acceleration and velocity
         // mDamping is a minor bleeding off drag over time to ensure that the velocity does not get too high and the position "explode" (and simultaneously spin up the CPU)
         // mInverseMass is stored to avoid the relatively high cost of division at run-time
         // mRotation is a Vector2 in implicitly degrees, but is a Vector2 so that it can easily be converted into a Vector3 for 3D land.
